@@ -61,7 +61,7 @@ public class GameScene
     /// </summary>
     public bool TapName(string name)
     {
-        ScreenItem item = Host.ListScreen().FindLast(i => i.raycastable && i.gameObject.name == name);
+        ScreenItem item = Host.ListScreen().FindLast(i => i.raycastable && (i.gameObject.name == name || i.gameObject.name == name + "(Clone)"));
         if (item != null) Tap(item.rect.center.x, item.rect.center.y);
         return item != null;
     }

@@ -87,9 +87,12 @@ namespace UnityEngine.UI
     /// <summary>Clips what its children show and where they take raycasts to its rect.</summary>
     public class Mask : UIBehaviour { }
 
-    public class Button : UIBehaviour, IPointerClickHandler
+    /// <summary>Takes the pointer down itself, as Unity's Selectable does, and clicks on the up over it.</summary>
+    public class Button : UIBehaviour, IPointerDownHandler, IPointerClickHandler
     {
         public class ButtonClickedEvent : UnityEvent { }
+
+        public void OnPointerDown(PointerEventData eventData) { }
 
         public ButtonClickedEvent onClick { get; } = new ButtonClickedEvent();
         public void OnPointerClick(PointerEventData eventData) => onClick.Invoke();
