@@ -176,7 +176,7 @@ namespace UnityEngine
         public static void PointerDown(int pointerId, Vector2 position)
         {
             Pointer pointer = pointers[pointerId] = new Pointer();
-            pointer.data = new PointerEventData { pointerId = pointerId, position = position, pressPosition = position };
+            pointer.data = new PointerEventData { pointerId = pointerId, position = position };
             if (pointerId >= 0) Input.touches.Add(new Touch { fingerId = pointerId, position = position });
             GameObject hit = Hit(pointer.data);
             IPointerDownHandler down = Handler<IPointerDownHandler>(hit);

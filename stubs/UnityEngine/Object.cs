@@ -121,10 +121,7 @@ namespace UnityEngine
         internal virtual void OnAdded() { }
     }
 
-    public class Behaviour : Component
-    {
-        public bool enabled = true;
-    }
+    public class Behaviour : Component { }
 
     public class MonoBehaviour : Behaviour
     {

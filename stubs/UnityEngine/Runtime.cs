@@ -58,8 +58,6 @@ namespace UnityEngine
         /// <summary>The errors logged since the host's last Reset.</summary>
         internal static readonly List<string> errors = new List<string>();
 
-        public static void Log(object message) => Console.Error.WriteLine(message);
-
         public static void LogError(object message)
         {
             errors.Add(message?.ToString());
