@@ -86,8 +86,7 @@ public class CompletedTests
         player.Tap("btn_NextPicture");
         player.Wait(1);
         Assert.Equal(" texture=tulip(1024x1024)", player.Info("rawImg_LineDraft"));
-        foreach (Part part in player.TextureInfo.PartsList.ToList()) player.ColorPart(part.PartId);
-        player.Wait(5);
+        player.ColorTheRest();
         player.Tap("btn_NextPicture");
         player.Wait(1);
         Assert.Equal("SelectionPanel(Clone)", player.TopPanel);

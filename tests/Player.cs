@@ -67,10 +67,15 @@ public sealed class Player : IDisposable
         TapPixel(Inside(Part(partId)));
     }
 
-    /// <summary>Colors every part but the last, then the last, and lets the ending run.</summary>
     public void CompletePicture(string name)
     {
         OpenPicture(name);
+        ColorTheRest();
+    }
+
+    /// <summary>Colors every uncolored part of the open picture and lets the ending run.</summary>
+    public void ColorTheRest()
+    {
         foreach (Part part in TextureInfo.PartsList.Where(p => !p.isColored).ToList()) ColorPart(part.PartId);
         Wait(5);
         Assert.Equal("CompletedPanel(Clone)", TopPanel);
