@@ -23,20 +23,21 @@ public class GameScene
     {
         string[] a = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         Func<int, float> f = i => float.Parse(a[i], CultureInfo.InvariantCulture);
+        bool numbers = a.Length > 1 && Array.TrueForAll(a[1..], s => float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out _));
         switch (a.Length == 0 ? "" : a[0])
         {
-            case "tap" when a.Length == 3:
+            case "tap" when a.Length == 3 && numbers:
                 Tap(f(1), f(2));
                 return null;
             case "tap" when a.Length == 2:
                 return TapName(a[1]) ? null : "nothing named " + a[1] + " takes a tap";
-            case "drag" when a.Length == 5:
+            case "drag" when a.Length == 5 && numbers:
                 Drag(f(1), f(2), f(3), f(4));
                 return null;
-            case "pinch" when a.Length == 5:
+            case "pinch" when a.Length == 5 && numbers:
                 Pinch(f(1), f(2), f(3), f(4));
                 return null;
-            case "wait" when a.Length == 2:
+            case "wait" when a.Length == 2 && numbers:
                 Wait(f(1));
                 return null;
             case "show":

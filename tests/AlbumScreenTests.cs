@@ -19,6 +19,7 @@ public class AlbumScreenTests
         foreach (string name in new[] { "cat", "dog", "fish", "rose", "tulip", "apple", "pear" }) Assert.NotNull(player.Picture(name));
         Assert.Null(player.Picture("bird"));
         Assert.False(player.Picture("rose").Find("img_ColoringProgressBg").gameObject.activeSelf);
+        Assert.StartsWith("commands:", player.Scene.Run("tap 1x 2"));
     }
 
     [Fact]
@@ -26,6 +27,11 @@ public class AlbumScreenTests
     {
         using Player player = new Player();
         Transform cat = player.Picture("cat");
+        // bird is shown and leaves the view in one frame, before its history is read
+        TextureItem bird = GlobalControl.Instance.GetAlbumDict()["动物"].Dict_TextureItem["bird"];
+        bird.TextureItemShow(SelectionPanelEnum.Main);
+        bird.TextureItemHide(SelectionPanelEnum.Main);
+        player.Wait(0.1f);
         player.Scene.Drag(900, 1350, 300, 1350);
 
         Assert.NotNull(player.Picture("bird"));
@@ -61,6 +67,37 @@ public class AlbumScreenTests
         player.Tap("btn_GoBack");
         Assert.NotNull(player.Picture("cat"));
         Assert.Null(player.Find("btn_Album(Clone)/text_AlbumName"));
+    }
+
+    /// <summary>The All view of album data with one album: a page and its tab.</summary>
+    [Fact]
+    public void AnAllViewOfOnePageStaysOnIt()
+    {
+        Host.Reset();
+        VHScrollRect all = Node<VHScrollRect>(null);
+        all.content = Node<RectTransform>(all.transform);
+        VHScrollRect page = Node<VHScrollRect>(all.content);
+        ScrollRect tabs = Node<ScrollRect>(null);
+        tabs.content = Node<RectTransform>(tabs.transform);
+        Node<Button>(tabs.content);
+        all.SetAsParent(SelectionPanelEnum.All, true);
+        all.SetBtn_Scroll(tabs);
+        page.SetAsChildren(SelectionPanelEnum.All, all);
+        page.InjectScroll_ChildrenDragEvent(panelEnum => { });
+
+        all.SlideToPage(page, false);
+        Assert.Equal(0, all.content.anchoredPosition.x);
+        all.SlideToPage(page);
+        Host.Frame();
+        Assert.Equal((0f, 0f), (all.content.anchoredPosition.x, tabs.content.anchoredPosition.x));
+        Assert.Empty(Host.Errors);
+    }
+
+    private static T Node<T>(Transform parent) where T : Component
+    {
+        GameObject node = new GameObject("node", typeof(RectTransform));
+        node.transform.SetParent(parent, false);
+        return node.GetComponent<T>() ?? node.AddComponent<T>();
     }
 
     private static string Label(Transform parent) => parent.Find("text_AlbumName").GetComponent<Text>().text;

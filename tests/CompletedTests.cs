@@ -106,5 +106,19 @@ public class CompletedTests
         Assert.Equal(("CompletedPanel(Clone)", " texture=rose(1024x1024)"), (player.TopPanel, player.Info("Picture/rawImg_LineDraft")));
         player.Tap("btn_GoBack");
         Assert.Equal("SelectionPanel(Clone)", player.TopPanel);
+
+        // its history names an album that the album data no longer has
+        string history = Directory.GetFiles(Path.Combine(player.DataPath, "Historical", "Json")).Single();
+        File.WriteAllText(history, File.ReadAllText(history).Replace("花卉", "旧相册"));
+        player.Restart();
+        player.QuickTap(player.Find("rawImg_LineDraft", "texture=rose("));
+        player.QuickTap(player.Find("btn_More"));
+        player.Wait(0.5f);
+        Assert.Equal("SelectionPanel(Clone)", player.TopPanel);
+        player.Tap("btn_GoBack");
+        player.OpenPicture("rose");
+        player.Tap("btn_NextPicture");
+        player.Wait(1);
+        Assert.Equal("SelectionPanel(Clone)", player.TopPanel);
     }
 }

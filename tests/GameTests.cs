@@ -24,6 +24,19 @@ public class GameTests
         player.Restart();
         player.OpenPicture("rose");
         Assert.Null(player.Find("panel_Help/text_Help"));
+
+        // a tap on a picture, then More or a second tap, before its JSON arrives
+        player.Restart();
+        ScreenItem rose = player.Find("rawImg_LineDraft", "texture=rose(");
+        player.QuickTap(rose);
+        player.QuickTap(player.Find("btn_More"));
+        player.Wait(0.5f);
+        Assert.Equal("SelectionPanel(Clone)", player.TopPanel);
+        player.Tap("btn_GoBack");
+        player.QuickTap(rose);
+        player.QuickTap(rose);
+        player.Wait(0.5f);
+        Assert.Equal(" text=3", player.Info("text_NumberOfPrompts"));
     }
 
     [Fact]

@@ -31,6 +31,12 @@ public sealed class Player : IDisposable
     public string Info(string pathEnd) => Find(pathEnd)?.info;
     public void Tap(ScreenItem item) => Scene.Tap(item.rect.center.x, item.rect.center.y);
     public void Tap(string name) => Assert.True(Scene.TapName(name), name);
+    /// <summary>A tap that runs no frame, as two taps in one frame or before a load arrives.</summary>
+    public void QuickTap(ScreenItem item)
+    {
+        Host.PointerDown(-1, item.rect.center);
+        Host.PointerUp(-1);
+    }
     public void Wait(float seconds) => Scene.Wait(seconds);
     public string TopPanel => Host.ListScreen()[0].path;
 

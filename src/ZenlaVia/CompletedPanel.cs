@@ -220,6 +220,7 @@ public class CompletedPanel : BasePanel
         bool isGet = dict_Album.TryGetValue(selected_HistoricalObject.AlbumName, out Album selected_Album);
         if (isGet == false)
         {
+            canvasGroup.blocksRaycasts = true;
             GoBack();
             return;
         }

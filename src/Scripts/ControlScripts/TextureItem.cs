@@ -170,6 +170,7 @@ public class TextureItem
 
     private void ShowColoringProgress()
     {
+        if (textureItemGameObject == null) return;
         textureItemGameObject.transform.Find("img_ColoringProgressBg").gameObject.SetActive(!string.IsNullOrEmpty(historicalObject.ColoringProgress));
         textureItemGameObject.transform.Find("img_ColoringProgressBg/text_ColoringProgress").GetComponent<Text>().text = historicalObject.ColoringProgress;
         textureItemGameObject.transform.Find("img_ColoringProgressBg/img_ColoringProgress").GetComponent<Image>().fillAmount = string.IsNullOrEmpty(historicalObject.ColoringProgress)? 0 : float.Parse(historicalObject.ColoringProgress.Replace("%", string.Empty)) * 0.01f;
@@ -215,6 +216,7 @@ public class TextureItem
 
     private void ShowCompletedPanelCallBack(string textureinfoJson)
     {
+        if (textureItemGameObject == null || historicalObject == null) return;
         textureInfo = GlobalControl.Instance.ParseTextureInfo(textureinfoJson);
         showCompletedPanel(textureInfo, historicalObject, (Texture2D)textureItemGameObject.transform.Find("rawImg_LineDraft").GetComponent<RawImage>().texture);
         historicalObject = null;
@@ -238,6 +240,7 @@ public class TextureItem
 
     private void PalyGameCallBack(string textureinfoJson)
     {
+        if (textureItemGameObject == null || historicalObject == null) return;
         textureInfo = GlobalControl.Instance.ParseTextureInfo(textureinfoJson);
         playGame(textureInfo, historicalObject, (Texture2D)textureItemGameObject.transform.Find("rawImg_LineDraft").GetComponent<RawImage>().texture);
         historicalObject = null;

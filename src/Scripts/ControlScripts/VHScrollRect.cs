@@ -53,7 +53,7 @@ public class VHScrollRect : ScrollRect
                 case SelectionPanelEnum.All:
                     if (isSlide)
                     {
-                        float positionY = (CurrentPage *1.0f/ (content.childCount - 1))*1.0f;
+                        float positionY = (CurrentPage *1.0f/ Mathf.Max(content.childCount - 1, 1))*1.0f;
                         horizontalNormalizedPosition = Mathf.Lerp(horizontalNormalizedPosition, positionY, 0.1f);
                         if (Mathf.Abs(horizontalNormalizedPosition - positionY) < (1.0f/ (content.childCount - 1))*1.0f / 10.0f)
                         {
@@ -108,7 +108,7 @@ public class VHScrollRect : ScrollRect
         }
         else
         {
-            float positionY = (CurrentPage * 1.0f / (content.childCount - 1)) * 1.0f;
+            float positionY = (CurrentPage * 1.0f / Mathf.Max(content.childCount - 1, 1)) * 1.0f;
             horizontalNormalizedPosition = positionY;
             btnScroll.horizontalNormalizedPosition = horizontalNormalizedPosition;
             isSlide = false;
