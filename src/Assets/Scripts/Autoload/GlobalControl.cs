@@ -241,14 +241,14 @@ public class GlobalControl : MonoBehaviour
         gameFieldManager.SetSelectedHistoricalObject(historicalObject);
     }
 
-    public Texture2D GetSelectedLineDarft() 
+    public Texture2D GetSelectedLineDraft() 
     {
-        return gameFieldManager.GetSelectedLineDarft();
+        return gameFieldManager.GetSelectedLineDraft();
     }
 
-    public void SetSelectedLineDarft(Texture2D selectedLineDraft) 
+    public void SetSelectedLineDraft(Texture2D selectedLineDraft) 
     {
-        gameFieldManager.SetSelectedLineDarft(selectedLineDraft);
+        gameFieldManager.SetSelectedLineDraft(selectedLineDraft);
     }
 
     public void GameFieldManagerClear()
@@ -361,9 +361,9 @@ public class GlobalControl : MonoBehaviour
     /// <param name="path_local"></param>
     /// <param name="path_Server"></param>
     /// <param name="callBack"></param>
-    public void LoadLineDarft(string path_local, string path_Server, System.Action<Texture2D> callBack)
+    public void LoadLineDraft(string path_local, string path_Server, System.Action<Texture2D> callBack)
     {
-        resourceLoaderManager.LoadLineDarft(path_local, path_Server, callBack);
+        resourceLoaderManager.LoadLineDraft(path_local, path_Server, callBack);
     }
 
     /// <summary>   推入

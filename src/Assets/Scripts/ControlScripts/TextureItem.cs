@@ -41,7 +41,7 @@ public class TextureItem
 
     private GameObject textureItemGameObject;
 
-    private bool isLineDarftLoaded = false;
+    private bool isLineDraftLoaded = false;
     private bool isHistoricalColoringLoaded = false;
     private bool isCompleted=false;
 
@@ -99,7 +99,7 @@ public class TextureItem
         textureItemGameObject.GetComponent<Button>().onClick.AddListener(TextureItemClick);
         string key = string.Format("Album/{0}/LineDraft/{1}", textureInfoFolderName, textureInfoName);
         string url = string.Format("https://coloring-assets.example/TextureInfoFolder/{0}/LineDraft/{1}.png", textureInfoFolderName, textureInfoName);
-        GlobalControl.Instance.LoadLineDarft(key, url, LoadLineDarftCallBack);
+        GlobalControl.Instance.LoadLineDraft(key, url, LoadLineDraftCallBack);
         if (historicalObject != null)
         {
             GlobalControl.Instance.LoadHistoricalColoring(textureInfoName, LoadHistoricalColoringCallBack);
@@ -116,7 +116,7 @@ public class TextureItem
         if (panelEnum == SelectionPanelEnum.Main && !main_IsTextureItemShow) return;
         if (panelEnum == SelectionPanelEnum.All && !all_IsTextureItemShow) return;
         if (textureItemGameObject == null) return;
-        isLineDarftLoaded = false;
+        isLineDraftLoaded = false;
         isHistoricalColoringLoaded = false;
         textureItemGameObject.transform.Find("rawImg_LineDraft").GetComponent<RawImage>().texture = null;
         textureItemGameObject.transform.Find("rawImg_HistoricalColoring").GetComponent<RawImage>().texture = null;
@@ -136,11 +136,11 @@ public class TextureItem
         }
     }
 
-    private void LoadLineDarftCallBack(Texture2D texture2D)
+    private void LoadLineDraftCallBack(Texture2D texture2D)
     {
-        if (textureItemGameObject == null || isLineDarftLoaded) return;
+        if (textureItemGameObject == null || isLineDraftLoaded) return;
         textureItemGameObject.transform.Find("rawImg_LineDraft").GetComponent<RawImage>().texture = texture2D;
-        isLineDarftLoaded = true;
+        isLineDraftLoaded = true;
     }
 
     private void LoadHistoricalObjectCallBack(string json)
@@ -190,7 +190,7 @@ public class TextureItem
 
     private void TextureItemClick()
     {
-        if (!isLineDarftLoaded || historicalObject == null || !isHistoricalColoringLoaded) return;
+        if (!isLineDraftLoaded || historicalObject == null || !isHistoricalColoringLoaded) return;
         if (isCompleted)
         {
             ShowCompletedPanel();
@@ -224,7 +224,7 @@ public class TextureItem
 
     private void PlayGame()
     {
-        if (!isLineDarftLoaded || historicalObject == null || !isHistoricalColoringLoaded) return;
+        if (!isLineDraftLoaded || historicalObject == null || !isHistoricalColoringLoaded) return;
         if (textureInfo != null)
         {
             playGame(textureInfo, historicalObject, (Texture2D)textureItemGameObject.transform.Find("rawImg_LineDraft").GetComponent<RawImage>().texture);
@@ -234,11 +234,11 @@ public class TextureItem
         {
             string key = string.Format("Album/{0}/Json/{1}", textureInfoFolderName, textureInfoName);
             string url = string.Format("https://coloring-assets.example/TextureInfoFolder/{0}/Json/{1}.json", textureInfoFolderName, textureInfoName);
-            GlobalControl.Instance.LoadTextureInfo(key, url, PalyGameCallBack);
+            GlobalControl.Instance.LoadTextureInfo(key, url, PlayGameCallBack);
         }
     }
 
-    private void PalyGameCallBack(string textureinfoJson)
+    private void PlayGameCallBack(string textureinfoJson)
     {
         if (textureItemGameObject == null || historicalObject == null) return;
         textureInfo = GlobalControl.Instance.ParseTextureInfo(textureinfoJson);

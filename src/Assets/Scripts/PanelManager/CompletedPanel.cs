@@ -85,7 +85,7 @@ public class CompletedPanel : BasePanel
         selected_TextureInfo = globalControl.GetSelectedTextureInfo();
         selected_HistoricalObject = globalControl.GetSelectedHistoricalObject();
         pixels_coloring = new byte[selected_TextureInfo.TexWidth * selected_TextureInfo.TexHeight * 4];
-        rawImg_LineDraft.texture = globalControl.GetSelectedLineDarft();
+        rawImg_LineDraft.texture = globalControl.GetSelectedLineDraft();
         rawImg_Coloring.texture = new Texture2D(selected_TextureInfo.TexWidth, selected_TextureInfo.TexHeight, TextureFormat.RGBA32, false);
         selected_TextureInfo.ParseParts();
         DisplayProcessCoroutine = StartCoroutine(DisplayProcessIEnumerator());
@@ -284,7 +284,7 @@ public class CompletedPanel : BasePanel
         string path_localTexture2d = $"Album/{historicalObject.TextureInfoFolderName}/LineDraft/{historicalObject.TextureInfoName}";
         string path_serverTexture2d = $"https://assets.example/TextureInfoFolder/{historicalObject.TextureInfoFolderName}/LineDraft/{historicalObject.TextureInfoName}.png";
         Texture2D linedraft = null;
-        globalControl.LoadLineDarft(path_localTexture2d, path_serverTexture2d, delegate (Texture2D texture2d)
+        globalControl.LoadLineDraft(path_localTexture2d, path_serverTexture2d, delegate (Texture2D texture2d)
         {
             linedraft = texture2d;
         });
@@ -308,13 +308,13 @@ public class CompletedPanel : BasePanel
         PlayGame(textureInfo, historicalObject, linedraft);
     }
 
-    private void PlayGame(TextureInfo textureInfo, HistoricalObject historicalObject, Texture2D lineDarft)
+    private void PlayGame(TextureInfo textureInfo, HistoricalObject historicalObject, Texture2D lineDraft)
     {
         canvasGroup.blocksRaycasts = true;
         GoBack();
         globalControl.SetSelectedTextureInfo(textureInfo);
         globalControl.SetSelectedHistoricalObject(historicalObject);
-        globalControl.SetSelectedLineDarft(lineDarft);
+        globalControl.SetSelectedLineDraft(lineDraft);
         uIManager.PushPanel(PanelType.GamePanel);
     }
 

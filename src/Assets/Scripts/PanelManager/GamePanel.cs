@@ -206,8 +206,8 @@ public class GamePanel : BasePanel,IPointerDownHandler, IPointerUpHandler,IDragH
         currentTextureInfo.ParseParts();
         currentHistoricalObject = globalControl.GetSelectedHistoricalObject();
         text_NumberOfPrompts.text = currentHistoricalObject.NumberOfPrompts.ToString();
-        rawImg_LineDraft.texture = globalControl.GetSelectedLineDarft();
-        rawImg_LineDraft1.texture = globalControl.GetSelectedLineDarft();
+        rawImg_LineDraft.texture = globalControl.GetSelectedLineDraft();
+        rawImg_LineDraft1.texture = globalControl.GetSelectedLineDraft();
         pixels_Coloring = new byte[currentTextureInfo.TexWidth * currentTextureInfo.TexHeight * 4];
         pixels_Prompt = new byte[currentTextureInfo.TexWidth * currentTextureInfo.TexHeight * 4];
         coloredPartCount = 0;
@@ -455,7 +455,7 @@ public class GamePanel : BasePanel,IPointerDownHandler, IPointerUpHandler,IDragH
 
         globalControl.SetSelectedTextureInfo(tempTextureInfo);
         globalControl.SetSelectedHistoricalObject(tempHistoricalObject);
-        globalControl.SetSelectedLineDarft(tempLineDraftTex);
+        globalControl.SetSelectedLineDraft(tempLineDraftTex);
 
         uIManager.PushPanel(PanelType.CompletedPanel);
 

@@ -198,7 +198,7 @@ public class SelectionPanel : BasePanel
     {
         globalControl.SetSelectedTextureInfo(textureInfo);
         globalControl.SetSelectedHistoricalObject(historicalObject);
-        globalControl.SetSelectedLineDarft(lineDraft);
+        globalControl.SetSelectedLineDraft(lineDraft);
         globalControl.PushPanel(panelType);
     }
 }

@@ -78,12 +78,12 @@ public class GameFieldManager : BaseManager
     {
         selectedHistoricalObject = historicalObject;
     }
-    public Texture2D GetSelectedLineDarft()
+    public Texture2D GetSelectedLineDraft()
     {
         return selectedLineDraft;
     }
 
-    public void SetSelectedLineDarft(Texture2D selectedLineDraft)
+    public void SetSelectedLineDraft(Texture2D selectedLineDraft)
     {
         this.selectedLineDraft = selectedLineDraft;
     }

@@ -159,12 +159,12 @@ public class ResourceLoaderManager : BaseManager
     /// <param name="path_local"></param>
     /// <param name="path_Server"></param>
     /// <param name="callBack"></param>
-    public void LoadLineDarft(string path_local, string path_Server, System.Action<Texture2D> callBack)
+    public void LoadLineDraft(string path_local, string path_Server, System.Action<Texture2D> callBack)
     {
-        globalControl.StartCoroutine(LoadLineDarftIEnumerator(path_local, path_Server, callBack));
+        globalControl.StartCoroutine(LoadLineDraftIEnumerator(path_local, path_Server, callBack));
     }
 
-    private IEnumerator LoadLineDarftIEnumerator(string path_local, string path_Server, System.Action<Texture2D> callBack)
+    private IEnumerator LoadLineDraftIEnumerator(string path_local, string path_Server, System.Action<Texture2D> callBack)
     {
         yield return new WaitForEndOfFrame();
 
