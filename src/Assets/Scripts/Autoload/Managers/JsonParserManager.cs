@@ -62,46 +62,46 @@ public class JsonParserManager : BaseManager
                 i++;
                 continue;
             }
-            Vector2 influenceAnchorPosition_Main = new Vector2(220 + i * 430, 0);
+            Vector2 anchoredPosition_Main = new Vector2(220 + i * (TextureItem.main_Size + TextureItem.main_Spacing), 0);
 
-            GameObject influenceGameObject_Main = globalControl.Spawn("SelectionPrefabs/item_Texture", album.Main_Scroll_AlbumChildren.content);
-            (influenceGameObject_Main.transform as RectTransform).anchorMin = TextureItem.main_anchors;
-            (influenceGameObject_Main.transform as RectTransform).anchorMax = TextureItem.main_anchors;
-            (influenceGameObject_Main.transform as RectTransform).anchoredPosition = influenceAnchorPosition_Main;
-            Vector3 initPosition_Main = (influenceGameObject_Main.transform as RectTransform).localPosition;
+            GameObject itemGameObject_Main = globalControl.Spawn("SelectionPrefabs/item_Texture", album.Main_Scroll_AlbumChildren.content);
+            (itemGameObject_Main.transform as RectTransform).anchorMin = TextureItem.main_anchors;
+            (itemGameObject_Main.transform as RectTransform).anchorMax = TextureItem.main_anchors;
+            (itemGameObject_Main.transform as RectTransform).anchoredPosition = anchoredPosition_Main;
+            Vector3 initPosition_Main = (itemGameObject_Main.transform as RectTransform).localPosition;
 
-            globalControl.UnSpawn(influenceGameObject_Main);
+            globalControl.UnSpawn(itemGameObject_Main);
 
-            Vector2 influenceAnchorPosition_All = new Vector2(280 + (i % 2) * (500 + 20), -(280 + (i / 2) * (500 + 20)));
-            GameObject influenceGameObject_All = globalControl.Spawn("SelectionPrefabs/item_Texture", album.All_Scroll_AlbumChildren.content);
-            (influenceGameObject_All.transform as RectTransform).anchorMin = TextureItem.all_anchors;
-            (influenceGameObject_All.transform as RectTransform).anchorMax = TextureItem.all_anchors;
-            (influenceGameObject_All.transform as RectTransform).anchoredPosition = influenceAnchorPosition_All;
-            Vector3 initPosition_All = (influenceGameObject_All.transform as RectTransform).localPosition;
+            Vector2 anchoredPosition_All = new Vector2(280 + (i % 2) * (TextureItem.all_Size + TextureItem.all_Spacing), -(280 + (i / 2) * (TextureItem.all_Size + TextureItem.all_Spacing)));
+            GameObject itemGameObject_All = globalControl.Spawn("SelectionPrefabs/item_Texture", album.All_Scroll_AlbumChildren.content);
+            (itemGameObject_All.transform as RectTransform).anchorMin = TextureItem.all_anchors;
+            (itemGameObject_All.transform as RectTransform).anchorMax = TextureItem.all_anchors;
+            (itemGameObject_All.transform as RectTransform).anchoredPosition = anchoredPosition_All;
+            Vector3 initPosition_All = (itemGameObject_All.transform as RectTransform).localPosition;
 
-            globalControl.UnSpawn(influenceGameObject_All);
+            globalControl.UnSpawn(itemGameObject_All);
 
-            TextureItem tempTextureItem = new TextureItem(album.albumName,    //相册名字
+            TextureItem textureItem = new TextureItem(album.albumName,    //相册名字
                                                           item["name"].ToString(),  //图片名字
                                                           album.albumFolderName, //该图片所在相册的存放位置
                                                           album.Main_Scroll_AlbumChildren.content,     //主界面图鉴的父节点
-                                                          influenceAnchorPosition_Main,  //生成主界面图鉴应该在的锚点
+                                                          anchoredPosition_Main,  //生成主界面图鉴应该在的锚点
                                                           initPosition_Main,  //生成的主界面的图鉴在图鉴里的位置
 
                                                           album.All_Scroll_AlbumChildren.content,  //全部界面图鉴的父节点
-                                                          influenceAnchorPosition_All,   //生成的全部界面图鉴应该在的锚点
+                                                          anchoredPosition_All,   //生成的全部界面图鉴应该在的锚点
                                                           initPosition_All //生成的全部界面的图鉴在图鉴里的位置
                                             );
-            album.Dict_TextureItem.Add(tempTextureItem.textureInfoName, tempTextureItem);
+            album.Dict_TextureItem.Add(textureItem.textureInfoName, textureItem);
 
             i++;
         }
 
-        album.Main_Scroll_AlbumChildren.content.sizeDelta = new Vector2(40 + i * 400 + (i - 1) * 30, album.Main_Scroll_AlbumChildren.content.sizeDelta.y);
+        album.Main_Scroll_AlbumChildren.content.sizeDelta = new Vector2(40 + i * TextureItem.main_Size + (i - 1) * TextureItem.main_Spacing, album.Main_Scroll_AlbumChildren.content.sizeDelta.y);
 
         album.All_Scroll_AlbumChildren.content.sizeDelta = new Vector2(album.All_Scroll_AlbumChildren.content.sizeDelta.x,
                 (
-                i % 2 == 0 ? 60 + (i / 2) * 500 + (((i / 2) - 1) * 20) : 60 + ((i / 2) + 1) * 500 + (((i / 2) + 1 - 1) * 20)
+                i % 2 == 0 ? 60 + (i / 2) * TextureItem.all_Size + (((i / 2) - 1) * TextureItem.all_Spacing) : 60 + ((i / 2) + 1) * TextureItem.all_Size + (((i / 2) + 1 - 1) * TextureItem.all_Spacing)
                 )
         );
 
