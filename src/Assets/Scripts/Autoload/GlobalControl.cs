@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>   全局控制器
-/// 单例[1]        /
+/// 单例
 /// </summary>
 public class GlobalControl : MonoBehaviour
 {

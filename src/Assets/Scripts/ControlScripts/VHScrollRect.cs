@@ -53,11 +53,11 @@ public class VHScrollRect : ScrollRect
                 case SelectionPanelEnum.All:
                     if (isSlide)
                     {
-                        float positionY = (CurrentPage *1.0f/ Mathf.Max(content.childCount - 1, 1))*1.0f;
-                        horizontalNormalizedPosition = Mathf.Lerp(horizontalNormalizedPosition, positionY, 0.1f);
-                        if (Mathf.Abs(horizontalNormalizedPosition - positionY) < (1.0f/ (content.childCount - 1))*1.0f / 10.0f)
+                        float positionX = CurrentPage * 1.0f / Mathf.Max(content.childCount - 1, 1);
+                        horizontalNormalizedPosition = Mathf.Lerp(horizontalNormalizedPosition, positionX, 0.1f);
+                        if (Mathf.Abs(horizontalNormalizedPosition - positionX) < 1.0f / (content.childCount - 1) / 10.0f)
                         {
-                            horizontalNormalizedPosition = positionY;
+                            horizontalNormalizedPosition = positionX;
                             isSlide = false;
                         }
                         btnScroll.horizontalNormalizedPosition = horizontalNormalizedPosition;
@@ -108,8 +108,8 @@ public class VHScrollRect : ScrollRect
         }
         else
         {
-            float positionY = (CurrentPage * 1.0f / Mathf.Max(content.childCount - 1, 1)) * 1.0f;
-            horizontalNormalizedPosition = positionY;
+            float positionX = CurrentPage * 1.0f / Mathf.Max(content.childCount - 1, 1);
+            horizontalNormalizedPosition = positionX;
             btnScroll.horizontalNormalizedPosition = horizontalNormalizedPosition;
             isSlide = false;
             btnScroll.content.GetChild(CurrentPage).GetComponent<Button>().onClick.Invoke();
@@ -189,11 +189,11 @@ public class VHScrollRect : ScrollRect
             if (panelEnum == SelectionPanelEnum.All)
             {
                 float positionDelta = horizontalNormalizedPosition - lastHorizontalNormalizedPosition;
-                if (positionDelta > 0 && Mathf.Abs(positionDelta) >= (1.0f / (content.childCount - 1)) * 1.0f / 5.0f)
+                if (positionDelta > 0 && Mathf.Abs(positionDelta) >= 1.0f / (content.childCount - 1) / 5.0f)
                 {
                     CurrentPage = Mathf.Min(CurrentPage + 1, content.childCount - 1);
                 }
-                else if (positionDelta < 0 && Mathf.Abs(positionDelta) >= (1.0f / (content.childCount - 1)) * 1.0f / 5.0f)
+                else if (positionDelta < 0 && Mathf.Abs(positionDelta) >= 1.0f / (content.childCount - 1) / 5.0f)
                 {
                     CurrentPage = Mathf.Max(CurrentPage - 1, 0);
                 }

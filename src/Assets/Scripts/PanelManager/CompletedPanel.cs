@@ -18,8 +18,6 @@ public class CompletedPanel : BasePanel
 
     private Coroutine DisplayProcessCoroutine = null;
 
-    public CompletedPanel() { }
-
     public override void Awake()
     {
         base.Awake();
@@ -217,8 +215,7 @@ public class CompletedPanel : BasePanel
     {
         canvasGroup.blocksRaycasts = false;
         Dictionary<string, Album> dict_Album = globalControl.GetAlbumDict();
-        bool isGet = dict_Album.TryGetValue(selected_HistoricalObject.AlbumName, out Album selected_Album);
-        if (isGet == false)
+        if (!dict_Album.TryGetValue(selected_HistoricalObject.AlbumName, out Album selected_Album))
         {
             canvasGroup.blocksRaycasts = true;
             GoBack();
@@ -334,8 +331,7 @@ public class CompletedPanel : BasePanel
                 {
                     AndroidJavaObject instance = javaClass.CallStatic<AndroidJavaObject>("CreateInstance");
                     instance.Call("setContext", activity);
-                    string galleryFoleder = instance.Call<string>("returnGalleryFolder");
-                    return galleryFoleder;
+                    return instance.Call<string>("returnGalleryFolder");
                 }
             }
         }

@@ -246,8 +246,8 @@ public class GamePanel : BasePanel,IPointerDownHandler, IPointerUpHandler,IDragH
         (rawImg_Prompt.texture as Texture2D).LoadRawTextureData(pixels_Prompt);
         (rawImg_Prompt.texture as Texture2D).Apply();
 
-        text_ColoringProgress.text = string.Format("{0}%", Mathf.FloorToInt((float)coloredPartCount / (float)currentTextureInfo.PartsList.Count * 100));
-        img_ColoringProgress.fillAmount = (float)coloredPartCount / (float)currentTextureInfo.PartsList.Count;
+        text_ColoringProgress.text = string.Format("{0}%", Mathf.FloorToInt((float)coloredPartCount / currentTextureInfo.PartsList.Count * 100));
+        img_ColoringProgress.fillAmount = (float)coloredPartCount / currentTextureInfo.PartsList.Count;
         dict_DigitalPart = new Dictionary<int, List<Part>>();
         foreach (var part in currentTextureInfo.PartsList)
         {
@@ -391,8 +391,8 @@ public class GamePanel : BasePanel,IPointerDownHandler, IPointerUpHandler,IDragH
                     globalControl.UnSpawn(selectedColorBtnGameObject);
                 }
                 text_RemaingPart.text = remainPartCount.ToString();
-                text_ColoringProgress.text = string.Format("{0}%", Mathf.FloorToInt((float)coloredPartCount / (float)currentTextureInfo.PartsList.Count * 100));
-                img_ColoringProgress.fillAmount = (float)coloredPartCount / (float)currentTextureInfo.PartsList.Count;
+                text_ColoringProgress.text = string.Format("{0}%", Mathf.FloorToInt((float)coloredPartCount / currentTextureInfo.PartsList.Count * 100));
+                img_ColoringProgress.fillAmount = (float)coloredPartCount / currentTextureInfo.PartsList.Count;
                 currentHistoricalObject.SetColoringProgress(text_ColoringProgress.text);
                 currentHistoricalObject.List_HistoricalColoring.Add(part.PartId);
                 break;
